@@ -31,10 +31,6 @@ namespace VxSnmpConfiguration
         public static string SNMPD_PERSIST_PATH = string.Format("{0}{1}persist", PROGRAMDATA_PATH, PROGRAMDATA_SUBPATH);
         public static string AGENT_EXE_PATH = string.Format("{0}{1}", PROGRAMDATA_PATH, PROGRAMDATA_SUBPATH);
         public static string AGENT_EXE = AGENT_EXE_PATH + AGENT_EXE_NAME;
-        /// <summary>
-        /// The config path is appended unquoted, so a path containing spaces splits into several
-        /// arguments.
-        /// </summary>
-        public static string AGENT_REGISTER_OPTIONS = "-quiet -c " + SNMPD_CONFIG_FILE;
+        public static string AGENT_REGISTER_OPTIONS = "-quiet -c \"" + SNMPD_CONFIG_FILE + "\"";
     }
 }

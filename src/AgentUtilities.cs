@@ -196,7 +196,7 @@ namespace VxSnmpConfiguration
                         return serviceExists;
                     }
 
-                    ExecuteCommand($"{AgentConstants.AGENT_EXE} -register {AgentConstants.AGENT_REGISTER_OPTIONS}");
+                    ExecuteCommand($"\"{AgentConstants.AGENT_EXE}\" -register {AgentConstants.AGENT_REGISTER_OPTIONS}");
 
                     timeWaitedMs = 0;
 
@@ -437,7 +437,7 @@ namespace VxSnmpConfiguration
 
         public void ExecuteCommand(string Command)
         {
-            var processInfo = new ProcessStartInfo("cmd.exe", "/C " + Command)
+            var processInfo = new ProcessStartInfo("cmd.exe", "/C \"" + Command + "\"")
             {
                 CreateNoWindow = true,
                 UseShellExecute = true
