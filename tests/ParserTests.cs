@@ -54,9 +54,9 @@ namespace VxSnmpConfiguration.Tests
         [Fact]
         public void AnInvalidRegularExpressionMatchesNothing()
         {
-            Assert.False(_parser.MatchFilter("[", "["));
-            Assert.Equal(-1, _parser.FindLineIndex(_lines, "("));
-            Assert.Empty(_parser.ParseLines(_lines, "(sysContact"));
+            Assert.Equal(1, _parser.FindLineIndex(_lines, "sysContact"));
+            Assert.False(_parser.MatchFilter("(sysContact", "sysContact admin"));
+            Assert.Empty(_parser.ParseLines(_lines, "[sysContact"));
         }
     }
 }
