@@ -442,7 +442,7 @@ namespace VxSnmpConfiguration
                 CreateNoWindow = true,
                 UseShellExecute = true
             };
-            Process.Start(processInfo);
+            Process.Start(processInfo)?.Dispose();
         }
     }
 }

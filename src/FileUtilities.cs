@@ -68,6 +68,7 @@ namespace VxSnmpConfiguration
             catch (Exception e)
             {
                 Logger.Log("CopyFileAsync() Exception:", e);
+                throw;
             }
         }
     }
