@@ -204,7 +204,7 @@ namespace VxSnmpConfiguration
 
                     while (!ServiceController.GetServices().Any(s => s.ServiceName == "Net-SNMP Agent"))
                     {
-                        if (timeWaitedMs > 30000)
+                        if (timeWaitedMs > AgentConstants.AGENT_REGISTER_TIMEOUT_MS)
                         {
                             break;
                         }
@@ -285,7 +285,7 @@ namespace VxSnmpConfiguration
                     Logger.Log($"{nameof(StopNetSnmpAgent)}() Waiting for service to stop...{timeWaitedMs}");
                     while (service.Status != ServiceControllerStatus.Stopped)
                     {
-                        if (timeWaitedMs > 30000)
+                        if (timeWaitedMs > AgentConstants.AGENT_START_STOP_TIMEOUT_MS)
                         {
                             break;
                         }
@@ -367,7 +367,7 @@ namespace VxSnmpConfiguration
                     Logger.Log($"{nameof(StartNetSnmpAgent)}() Waiting for service to start...{timeWaitedMs}");
                     while (service.Status != ServiceControllerStatus.Running)
                     {
-                        if (timeWaitedMs > 30000)
+                        if (timeWaitedMs > AgentConstants.AGENT_START_STOP_TIMEOUT_MS)
                         {
                             break;
                         }
