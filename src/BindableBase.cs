@@ -15,7 +15,7 @@ public class BindableBase : INotifyPropertyChanged {
     /// change, so assigning null over null still notifies.
     /// </summary>
     protected void Set<T>(ref T variable, T value, [CallerMemberName] string propertyName = "") {
-        if ((((object)variable) == null) || !variable.Equals(value)) {
+        if (variable == null || !variable.Equals(value)) {
             variable = value;
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName)); }
     }
